@@ -47,7 +47,7 @@ namespace RootPro.RootProCAD.Command
 
         public Command AddCommand(string name, string caption)
         {
-            Command command = new Command(this, caption);
+            Command command = new Command(this);
             Commands.Add(name, command);
             return command;
         }
@@ -78,14 +78,12 @@ namespace RootPro.RootProCAD.Command
     {
         private readonly CommandManager manager;
 
-        internal Command(CommandManager manager, string caption)
+        internal Command(CommandManager manager)
         {
             this.manager = manager;
-            Caption = caption;
             ParameterGroups = new CommandParameterGroupCollection(this);
         }
 
-        public string Caption { get; }
         public CommandParameterGroupCollection ParameterGroups { get; }
 
         public event CommandBeginEventHandler Begin;
@@ -112,7 +110,7 @@ namespace RootPro.RootProCAD.Command
         {
             CommandParameterChangedEventArgs e = new CommandParameterChangedEventArgs();
             ParameterChanged?.Invoke(this, e);
-            if (e.CommandState == CommandState.Finished && manager.RunningCommand == this)
+            if (e.CommandState == CommandState.Finished)
             {
                 manager.EndCommand();
             }
