@@ -198,8 +198,6 @@ namespace RCAddInCenterMarkCS
                 return;
 
 
-            bool rateP = (grp.CurrentIndex == 0);
-
             RootPro.RootProCAD.Geometry.Point2d center = Geometry.CreatePoint(0.0, 0.0);
             double majorRadius = 10.0, minorRadius = 10.0, rotAngle = 0.0;
 
